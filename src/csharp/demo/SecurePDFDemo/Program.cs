@@ -76,7 +76,7 @@ namespace SecurePDFDemo
                         }
                         catch (Exception)
                         {
-                            Console.WriteLine("Invalid split size.");
+                            Console.WriteLine("Invalid key size.");
                             InvalidArguments();
                             return;
                         }
