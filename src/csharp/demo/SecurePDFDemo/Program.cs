@@ -31,7 +31,7 @@ namespace SecurePDFDemo
                 //default values
                 bool removeSecurity = false;
 
-                #region commmand line arguments processing
+                #region command line arguments processing
                 for (int argIndex = 0; argIndex < args.Length; argIndex++)
                 {
                     string argument = args[argIndex];
