@@ -219,15 +219,15 @@ namespace SecurePDFDemo
 
             Console.WriteLine("Usage: securepdf.exe /pdf:source_pdf_file [/noassembly] [/nocopy] [/noeditannot] [/noeditcontent] [/nofillform] [/noprint]" +
                " [/keysize:(40|128)] [/userpswd:user_password] [/ownerpswd:owner_password] [/removesecurity] /out:out_pdf_file");
-            Console.WriteLine(string.Format(
+            Console.WriteLine(
                         "When /removesecurity is present, the owner or user password is required. " +
-                        "In the example below you can see how to set password protection and how to remove security settings"));
-            Console.WriteLine(string.Format(
+                        "In the example below you can see how to set password protection and how to remove security settings");
+            Console.WriteLine(
                     "Set password example: securepdf.exe /pdf:source_file.pdf /noprint /keysize:128 /ownerpswd:myownerpswd /userpswd:myuserpswd " +
-                    "/out:SecuredDocument.pdf"));
-            Console.WriteLine(string.Format(
+                    "/out:SecuredDocument.pdf");
+            Console.WriteLine(
                 "Remove security example: securepdf.exe /pdf:source_file.pdf /noprint /userpswd:myuserpswd " +
-                "/removesecurity /out:UnSecuredDocument.pdf"));
+                "/removesecurity /out:UnSecuredDocument.pdf");
         }
     }
 }
